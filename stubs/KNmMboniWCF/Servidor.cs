@@ -65,6 +65,11 @@ namespace KNmMboniWCF
         private readonly List<string> proveedores = new List<string>();
         private bool iniciada;
 
+        public Servicio()
+        {
+            servidor.Registrar(OperationContext.Current.Channel);
+        }
+
         private static string Texto(object valor)
         {
             object[] arreglo = valor as object[];
@@ -91,7 +96,6 @@ namespace KNmMboniWCF
             if (pDataIN != null && pDataIN.Length == 2 && Equals(pDataIN[0], servidor.Usuario) && Equals(pDataIN[1], servidor.Clave))
             {
                 iniciada = true;
-                servidor.Registrar(OperationContext.Current.Channel);
                 pDataOUT = new object[] { servidor.Usuario, Interlocked.Increment(ref servidor.Logins) };
                 pStError = "";
                 return 0;
