@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
-using KNmMboniBD;
 using KNmMboniWCF;
 using Xunit;
 
