@@ -10,7 +10,7 @@ namespace KNmMboniBD
     {
         void Set_Appserver(string valueA, string valueB);
         /// <summary>
-        /// Returns 1 on login failure. A dropped connection is reported as 0 with the text in
+        /// Returns 1 on login failure. A dropped connection is reported as 1 too, with the text in
         /// p_txtError.
         /// </summary>
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);

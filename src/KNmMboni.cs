@@ -63,7 +63,9 @@ namespace KNmMboniBD
             g_valueA = valueA;
             g_valueB = valueB;
             // The values are stored before the channel is created so that InicializaServer can
-            // rebuild it after a drop.
+            // rebuild it after a drop. A channel from an earlier call, usually faulted by that drop,
+            // is aborted before it is replaced.
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<KNmMboniBD.ServiceReference.IKNmMboniWCF>(valueA, valueB).Channel;
            
         }
@@ -338,13 +340,13 @@ namespace KNmMboniBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
