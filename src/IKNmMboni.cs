@@ -8,7 +8,7 @@ namespace KNmMboniBD
 
     public interface IKNmMboni
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// Returns 1 on login failure. A dropped connection is reported as 1 too, with the text in
         /// p_txtError.

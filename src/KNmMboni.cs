@@ -32,8 +32,8 @@ namespace KNmMboniBD
         /// <summary>
         /// Endpoint values kept so a reconnect can build an identical channel.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace KNmMboniBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A login result of 1 is treated as failure and surfaces the server's error text as a
             // COM error; any other result lets the retried call go ahead.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -58,15 +58,15 @@ namespace KNmMboniBD
         }
 
         /****************************Shell*******************************/
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // The values are stored before the channel is created so that InicializaServer can
             // rebuild it after a drop. A channel from an earlier call, usually faulted by that drop,
             // is aborted before it is replaced.
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<KNmMboniBD.ServiceReference.IKNmMboniWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<KNmMboniBD.ServiceReference.IKNmMboniWCF>(host, port).Channel;
            
         }
 
