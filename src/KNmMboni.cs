@@ -373,9 +373,9 @@ namespace KNmMboniBD
             try
             {
                 object[] Params2;
-                int removerValorRetorno = com.Generic(Params, out Params2);
+                int resultado = com.Generic(Params, out Params2);
                 pDataOUT = Params2;
-                return removerValorRetorno;
+                return resultado;
             }
             catch (FaultException ex)
             {
@@ -456,9 +456,9 @@ namespace KNmMboniBD
             try
             {
                 object[] arrPrograma = (object[])pArrPrograma;
-                object[] outdatout;
-                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out outdatout);
-                pDataOUT = outdatout;
+                object[] Params2;
+                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out Params2);
+                pDataOUT = Params2;
             }
             catch (FaultException ex)
             {
@@ -483,8 +483,8 @@ namespace KNmMboniBD
             try
             {
                 object[] Params = (object[])pDataIN;
-                int outdatout = com.GenerarRMT(Params);
-                return outdatout;
+                int resultado = com.GenerarRMT(Params);
+                return resultado;
             }
             catch (FaultException ex)
             {
@@ -538,10 +538,10 @@ namespace KNmMboniBD
            try
            {
                object[] Params = (object[])pDataIN;
-               object[] outdatout;
-               int outw = com.EjecutarSQL(Params, out outdatout, out pStError);
-               pDataOUT = outdatout;
-               return outw;
+               object[] Params2;
+               int resultado = com.EjecutarSQL(Params, out Params2, out pStError);
+               pDataOUT = Params2;
+               return resultado;
            }
            catch (FaultException ex)
            {
@@ -554,10 +554,10 @@ namespace KNmMboniBD
                InicializaServer();
 
                object[] Params = (object[])pDataIN;
-               object[] outdatout;
-               int outw = com.EjecutarSQL(Params, out outdatout, out pStError);
-               pDataOUT = outdatout;
-               return outw;
+               object[] Params2;
+               int resultado = com.EjecutarSQL(Params, out Params2, out pStError);
+               pDataOUT = Params2;
+               return resultado;
            }
            catch (TimeoutException)
            {
@@ -565,10 +565,10 @@ namespace KNmMboniBD
                InicializaServer();
 
                object[] Params = (object[])pDataIN;
-               object[] outdatout;
-               int outw = com.EjecutarSQL(Params, out outdatout, out pStError);
-               pDataOUT = outdatout;
-               return outw;
+               object[] Params2;
+               int resultado = com.EjecutarSQL(Params, out Params2, out pStError);
+               pDataOUT = Params2;
+               return resultado;
 
            }
            catch (Exception ex)
