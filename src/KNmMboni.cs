@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 
 using KactusDiscovery;
-using System.Timers;
 
 namespace KNmMboniBD
 {
@@ -129,7 +128,7 @@ namespace KNmMboniBD
             if (Params is System.DBNull) Params = "";
 
             object[] Parametros;
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
            { Parametros = (object[])Params;}
             else
             { Parametros = new object[1]; Parametros[0] = Params;}
@@ -483,8 +482,7 @@ namespace KNmMboniBD
             try
             {
                 object[] Params = (object[])pDataIN;
-                int resultado = com.GenerarRMT(Params);
-                return resultado;
+                return com.GenerarRMT(Params);
             }
             catch (FaultException ex)
             {
